@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Door : MonoBehaviour
+{
+    /// <summary>
+    /// The door that this one links to.
+    /// </summary>
+    public Transform opposite;
+}
