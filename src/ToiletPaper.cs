@@ -111,9 +111,7 @@ public class ToiletPaper : Item
 
                     h = moveSpeed * direction * Time.deltaTime;
 
-                    // Compares absolute x values, so a target on the other side of zero at the
-                    // same distance also counts as reached.
-                    if (Mathf.Abs(Mathf.Abs(transform.position.x) - Mathf.Abs(movingTowards)) <= 0.1)
+                    if (Mathf.Abs(transform.position.x - movingTowards) <= 0.1)
                     {
                         // On arrival there is a one-in-three chance to pause; otherwise it picks a
                         // new target 8-12 further on unless that point is inside a wall.
