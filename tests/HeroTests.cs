@@ -63,7 +63,8 @@ public class HeroTests : Play
         Assert.True(roll.transform.IsChildOf(Find("Possessions").transform));
         Find("Hero").transform.position = new Vector2(-3, 0.75f);
         Run("pickup");
-        Assert.Equal(new[] { "Crate" }, Engine.objects.Where(go => Held(go.name) && go.name != "Possessions").Select(go => go.name));
+        Assert.True(Held("Crate"));
+        Assert.Equal(1, Find("Possessions").transform.childCount);
     }
 
     [Fact]

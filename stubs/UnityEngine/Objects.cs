@@ -47,9 +47,10 @@ namespace UnityEngine
             return Engine.Instantiate(original, position, parent);
         }
 
+        /// <summary>src/ destroys only game objects: the object and its children leave the scene.</summary>
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj as GameObject ?? ((Component)obj).gameObject);
+            Engine.Destroy((GameObject)obj);
         }
     }
 
