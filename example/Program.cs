@@ -35,7 +35,6 @@ public static class Program
         Time.time = 0;
         Input.axes.Clear();
         Engine.LoadScene("Title");
-        Show();
     }
 
     /// <summary>

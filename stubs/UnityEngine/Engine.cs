@@ -27,15 +27,20 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScene(string name)
         {
-            foreach (GameObject go in objects.ToList())
-                Destroy(go);
+            foreach (GameObject root in Roots())
+                Destroy(root);
 
             coroutines.Clear();
             sceneName = name;
             scenes[name]();
 
-            foreach (GameObject root in objects.Where(go => go.transform.parent is null).ToList())
+            foreach (GameObject root in Roots())
                 Wake(root);
+        }
+
+        private static List<GameObject> Roots()
+        {
+            return objects.Where(go => go.transform.parent is null).ToList();
         }
 
         internal static void RequestScene(string name)
