@@ -367,16 +367,16 @@ public class Player : WeightedObject
         float start = Time.time;
         float percentage = 0;
 
-        while (percentage < 1)
+        while (percentage < 1 && item.beingHeld)
         {
             float topOfHead = possessions.GetComponent<Collider2D>().bounds.max.y;
             Vector3 newPos = new Vector3(transform.position.x, topOfHead + yCoord, obj.transform.position.z);
 
             percentage = Time.time - start;
 
-            // Elapsed seconds are normalised to 0..1; past the duration, or once the object is
-            // released, it snaps to 1 and the loop ends.
-            if (item.beingHeld && percentage < time)
+            // Elapsed seconds are normalised to 0..1; past the duration it snaps to 1 and the
+            // loop ends. A released object leaves the loop without a move.
+            if (percentage < time)
                 percentage /= time;
             else
                 percentage = 1;

@@ -157,13 +157,12 @@ public class ToiletPaper : Item
 
                     if (counter >= thinkTime)
                     {
+                        float distance = (Random.Range(0, 2) * 2 - 1) * Random.Range(8f, 12f);
+                        movingTowards = transform.position.x + distance;
                         int direction = 1;
 
                         if (transform.position.x > movingTowards)
                             direction = -1;
-
-                        float distance = (Random.Range(0, 2) * 2 - 1) * Random.Range(8f, 12f);
-                        movingTowards = transform.position.x + distance;
 
                         foreach (GameObject go in GameManager.instance.GetWalls())
                         {
@@ -173,7 +172,7 @@ public class ToiletPaper : Item
                             {
                                 // If the target is inside a wall, it is moved the same distance
                                 // the other way from the current position.
-                                movingTowards = transform.position.x + distance * -2;
+                                movingTowards = transform.position.x - distance;
                             }
                         }
 

@@ -53,6 +53,13 @@ public class EnemyTests : Play
         while (roll.velocity.x != 0 && roll.movingTowards == 2)
             Run("wait");
         Assert.Equal(2, roll.transform.position.x, 0.1f);
+        // Targets stay short of the walls (inner faces at x = -18 and 18), so each can be reached.
+        Find("Hero").transform.position = new Vector2(11, 6.75f);
+        for (int seconds = 0; seconds < 120; seconds++)
+        {
+            Run("wait 60");
+            Assert.All(Rolls, go => Assert.InRange(Mathf.Abs(go.GetComponent<ToiletPaper>().movingTowards), 0, 18 - 1.29f / 2));
+        }
     }
 
     [Fact]
