@@ -127,11 +127,11 @@ public class Player : WeightedObject
         {
             GameObject boss = GameManager.instance.GetBoss();
             Boss bossScr = boss.GetComponent<Boss>();
-            BoxCollider2D bookCollider = boss.GetComponent<BoxCollider2D>();
+            BoxCollider2D bossCollider = boss.GetComponent<BoxCollider2D>();
 
             // A dead boss can be carried like an item; it takes priority over enemies and items
             // because it is checked first.
-            if (!touchedItem && !boss.transform.IsChildOf(possessions.transform) && bossScr.dead && CheckCollision(bookCollider))
+            if (!touchedItem && !boss.transform.IsChildOf(possessions.transform) && bossScr.dead && CheckCollision(bossCollider))
             {
                 touchedItem = boss;
                 boss.GetComponent<cakeslice.Outline>().enabled = true;
@@ -227,9 +227,9 @@ public class Player : WeightedObject
 
         foreach (GameObject door in GameManager.instance.GetDoors())
         {
-            var doorColloider = door.GetComponent<UnityEngine.Tilemaps.TilemapCollider2D>();
+            var doorCollider = door.GetComponent<UnityEngine.Tilemaps.TilemapCollider2D>();
 
-            if (!touchedDoor && CheckCollision(doorColloider))
+            if (!touchedDoor && CheckCollision(doorCollider))
             {
                 touchedDoor = door;
                 touchedDoor.GetComponent<cakeslice.Outline>().enabled = true;

@@ -108,10 +108,10 @@ public class Toilet : MonoBehaviour
         // and reset.
         if (clogCount == GameManager.instance.GetToilets().Length)
         {
-            foreach(GameObject twoTier in GameManager.instance.GetToilets())
+            foreach(GameObject toilet in GameManager.instance.GetToilets())
             {
-                Toilet twoTierScr = twoTier.GetComponent<Toilet>();
-                twoTierScr.Burst();
+                Toilet toiletScr = toilet.GetComponent<Toilet>();
+                toiletScr.Burst();
             }
 
             SummonBoss();
