@@ -287,10 +287,9 @@ public class Boss : Item
             else
             {
                 GameManager.instance.PlaySplash();
-                int addWeight = comp.weight;
                 // Only items that land while the boss is dazed fill the load; the boss dies once
                 // the load reaches capacity, and the item is consumed.
-                load += addWeight;
+                load += comp.weight;
                 if(load >= capacity)
                 {
                     GameManager.instance.PlayKill();

@@ -116,8 +116,7 @@ public class CameraSystem : MonoBehaviour
             float ratio = curve.Evaluate(diff); 
             // yOffset is fed back in each frame, so this eases on top of prior progress rather
             // than lerping from a fixed start.
-            float num = (offset - yOffset) * ratio + yOffset;
-            yOffset = num;
+            yOffset = (offset - yOffset) * ratio + yOffset;
             yield return new WaitForEndOfFrame();
         }
     }

@@ -93,11 +93,8 @@ public class ToiletPaper : Item
                         animator.SetBool("Dazed", false);
                         dazed = false;
 
-                        Vector2 bcSize = new Vector2(0f, 0f);
-
-                        bc.offset = bcSize;
-                        bcSize = new Vector2(1.29f, 1.38f);
-                        bc.size = bcSize;
+                        bc.offset = new Vector2(0f, 0f);
+                        bc.size = new Vector2(1.29f, 1.38f);
                         timer = 0;
                     }
                 }
@@ -213,11 +210,8 @@ public class ToiletPaper : Item
 
         dazed = true;
         animator.SetBool("Dazed", true);
-        Vector2 bcSize = new Vector2(0f, -0.095f);
-
-        bc.offset = bcSize;
-        bcSize = new Vector2(1.29f, 1.19f);
-        bc.size = bcSize;
+        bc.offset = new Vector2(0f, -0.095f);
+        bc.size = new Vector2(1.29f, 1.19f);
 
         ogPos = transform.position;
         timer = 0;
